@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 public class MainMenuInput : MonoBehaviour
 {
     public static MainMenuInput ins;
-    Player player;
+    Rewired.Player player;
 
     /// <summary>
     /// Only Start reacts to input here; Sleep blocks the start press during boot and after it has

@@ -37,7 +37,7 @@ public static class Scenes
         Engine.Step();
     }
 
-    static void Press(params string[] keys)
+    public static void Press(params string[] keys)
     {
         float Key(string k) => keys.Contains(k) ? 1 : 0;
         var player = ReInput.players.GetPlayer(0);
@@ -161,9 +161,10 @@ public static class Scenes
         Trigger("Checkpoint", a, 10.75f, 0.75f, 11.25f, 2.25f).AddComponent<Checkpoint>();
         Trigger("Spikes", a, 13, 1, 14, 1.4f).tag = "Hazard";
 
-        // Room B: a mound too steep to climb, the exit, and the right wall.
+        // Room B: a second checkpoint, a mound too steep to climb, the exit, and the right wall.
         var b = Room("Room B", 20, RoomAction.RoomType.FreeCam, hero);
         Solid("Ground B", b, 20, 0, 41, 1);
+        Trigger("Checkpoint B", b, 21.75f, 0.75f, 22.25f, 2.25f).AddComponent<Checkpoint>();
         Solid("Right Wall", b, 40, 1, 41, 12);
         var mound = Make("Steep Mound", b);
         mound.layer = GroundLayer;

@@ -73,7 +73,14 @@ namespace UnityEngine
             float w = 2f / MathF.Max(0.0001f, smoothTime), dt = Time.deltaTime, c = current - target;
             float k = currentVelocity + w * c, e = MathF.Exp(-w * dt);
             currentVelocity = (currentVelocity - w * k * dt) * e;
-            return target + (c + k * dt) * e;
+            float output = target + (c + k * dt) * e;
+            // As in Unity, it never passes the target.
+            if ((target > current) == (output > target))
+            {
+                currentVelocity = 0;
+                return target;
+            }
+            return output;
         }
     }
 

@@ -81,7 +81,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
         internal override bool Alive => gameObject.Alive;
 
         public bool CompareTag(string t) => gameObject.CompareTag(t);

@@ -57,7 +57,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point, normal;
+        public Vector2 normal;
         public float distance;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -77,7 +77,7 @@ namespace UnityEngine
             {
                 if (col.Contains(origin))
                 {
-                    return new RaycastHit2D { collider = col, point = origin, normal = -d };
+                    return new RaycastHit2D { collider = col, normal = -d };
                 }
                 var p = col.Corners();
                 for (int i = 0; i < p.Length; i++)
@@ -88,7 +88,7 @@ namespace UnityEngine
                     float t = Cross(a - origin, e) / den, u = Cross(a - origin, d) / den;
                     if (t < 0 || t > distance || u < 0 || u > 1 || t >= best.distance) continue;
                     var n = new Vector2(e.y, -e.x).normalized;
-                    best = new RaycastHit2D { collider = col, point = origin + d * t, normal = Vector2.Dot(n, d) > 0 ? -n : n, distance = t };
+                    best = new RaycastHit2D { collider = col, normal = Vector2.Dot(n, d) > 0 ? -n : n, distance = t };
                 }
             }
             return best.collider != null ? best : new RaycastHit2D();

@@ -278,8 +278,10 @@ public class JobTests
         Assert.Single(UnityEngine.Object.FindObjectsOfType<SpriteRenderer>(), s => s.gameObject.name == "Death Explosion(Clone)");
         Assert.True(UIController.ins.sceneTransitionAnim.GetBool("transitionStart"));
         var held = cam.position;
+        var at = Hero;
         Hold(1.2f, "left");
         Assert.Equal(held, cam.position);
+        Assert.Equal(at, Hero);
         Assert.Equal(0, noise.m_AmplitudeGain);
         Assert.True(Player.ins.playerDead);
         Until(() => !Player.ins.playerDead);

@@ -145,6 +145,10 @@ public class Player : MonoBehaviour
         // pushes off, away leaps.
         if (wallSliding)
         {
+            // A wall jump spends the coyote window, as a ground jump does, so the coyote jump below
+            // leaves its speed alone.
+            coyoteJumpAvailable = false;
+
             if (wallDirX == directionalInput.x)
             {
                 velocity.x = -wallDirX * wallJumpClimb.x;

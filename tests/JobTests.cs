@@ -207,17 +207,18 @@ public class JobTests
         Assert.Equal(-0.25f, Player.ins.GetPlayerVelocity().y, 3);
         Assert.Equal(0.4f, Hero.x, 2);
 
-        float Kick(params string[] keys)
+        Vector2 Kick(params string[] keys)
         {
             Until(() => Player.ins.GetPlayerGrounded() && Hero.y > 1.6f, "left");
             Scenes.Press(keys);
             Engine.Step();
-            return Player.ins.GetPlayerVelocity().x;
+            return Player.ins.GetPlayerVelocity();
         }
-        float climb = Kick("jump", "left"), off = Kick("jump"), leap = Kick("jump", "right");
-        Assert.InRange(climb, 3, 4);
-        Assert.InRange(off, 4, 5);
-        Assert.InRange(leap, 7, 8);
+        Vector2 climb = Kick("jump", "left"), off = Kick("jump"), leap = Kick("jump", "right");
+        Assert.InRange(climb.x, 3, 4);
+        Assert.InRange(off.x, 4, 5);
+        Assert.InRange(leap.x, 7, 8);
+        Assert.Equal(new[] { 7f, 4f, 8f }, new[] { climb.y, off.y, leap.y }.Select(y => MathF.Round(y)));
     }
 
     [Fact]

@@ -43,9 +43,8 @@ public class RoomAction : MonoBehaviour
         vCam = roomCam.GetComponent<CinemachineVirtualCamera>();
         roomCol = GetComponent<PolygonCollider2D>();
 
-        // Follow point starts at half the room size from the world origin, which matches the room
-        // centre only when the room is placed at the origin.
-        followPoint.transform.position = new Vector2(roomCol.bounds.size.x / 2, roomCol.bounds.size.y / 2);
+        // Follow point starts at the room's centre, wherever the room is placed.
+        followPoint.transform.position = new Vector2(roomCol.bounds.center.x, roomCol.bounds.center.y);
         lockCam = currentRoom = false;
     }
 

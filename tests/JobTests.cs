@@ -359,6 +359,9 @@ public class JobTests
         Assert.True(b.roomCam.activeSelf && b.levelContainer.activeSelf);
         Assert.False(a.roomCam.activeSelf);
         Assert.Equal(Hero, (Vector2)Camera.main.transform.position);
+        b.roomType = RoomAction.RoomType.OneScreen;
+        Engine.Step();
+        Assert.Equal(new Vector2(30, 6), (Vector2)Camera.main.transform.position);
         OverTheMound();
         Assert.False(a.levelContainer.activeSelf);
     }

@@ -115,5 +115,6 @@ namespace UnityEngine
     {
         public Vector3 min, max;
         public Vector3 size => max - min;
+        public Vector3 center => (min + max) * 0.5f;
     }
 }

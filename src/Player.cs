@@ -208,7 +208,6 @@ public class Player : MonoBehaviour
             // jump is spent first.
             if (canDoubleJump && !coyoteJumpAvailable)
             {
-                velocity.y = 0;
                 velocity.y = maxJumpPower;
                 secondJump = true;
                 canDoubleJump = false;
@@ -221,7 +220,6 @@ public class Player : MonoBehaviour
         {
             if (coyoteJumpAvailable)
             {
-                velocity.y = 0;
                 velocity.y = maxJumpPower;
                 firstJump = true;
                 coyoteJumpAvailable = false;
@@ -262,7 +260,7 @@ public class Player : MonoBehaviour
         wallDirX = (controller.collisions.left) ? -1 : 1;
         wallSliding = false;
 
-        if ((controller.collisions.left || controller.collisions.right))
+        if (controller.collisions.left || controller.collisions.right)
         {
             if (!controller.collisions.below && velocity.y < 0)
             {
@@ -363,15 +361,7 @@ public class Player : MonoBehaviour
         anim.SetBool("isWallSliding", wallSliding);
         anim.SetFloat("moveSpeed", Mathf.Abs(velocity.x));
         anim.SetFloat("verticalVelocity", velocity.y);
-        if (playerDead)
-        {
-            anim.SetBool("playerDead", playerDead);
-        }
-        
-        else
-        {
-            anim.SetBool("playerDead", playerDead);
-        }
+        anim.SetBool("playerDead", playerDead);
     }
 
     private void HandleOtherAudio()
@@ -426,6 +416,6 @@ public class Player : MonoBehaviour
 
     public bool GetPlayerGrounded()
     {
-        return (controller.collisions.below || wallSliding) ? true : false;
+        return controller.collisions.below || wallSliding;
     }
 }
